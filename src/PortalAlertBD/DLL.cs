@@ -280,13 +280,13 @@ namespace KGnAlertBD
             {
                 p_data_out = 0;
                 p_txtError = exr.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException exr)
             {
                 p_data_out = 0;
                 p_txtError = exr.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {

@@ -218,7 +218,7 @@ namespace KGnAlertBD.Tests
             otra.ProgramLogin(new object[] { "usuario" }, out salida, out error);
             servidor.Kill();
             servidor.WaitForExit();
-            Assert.Equal(0, otra.ProgramLogin(new object[] { "usuario" }, out salida, out error));
+            Assert.Equal(1, otra.ProgramLogin(new object[] { "usuario" }, out salida, out error));
             Assert.NotEmpty(error);
         }
     }
