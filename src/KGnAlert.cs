@@ -23,22 +23,22 @@ namespace KGnAlertBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
         
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
         #endregion
         #region "Estructura normal de todos los métodos que se conectan con el servidor"
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string puerto)
         {
-            g_valueA = valueA;          
-            g_valueB = valueB;
-            com = new ServiceWrapper<IKGnAlertWCF>(valueA, valueB).Channel;
+            g_servidor = servidor;          
+            g_puerto = puerto;
+            com = new ServiceWrapper<IKGnAlertWCF>(servidor, puerto).Channel;
         }
         #region IKGnGenericoWCF Members
         
