@@ -133,7 +133,7 @@ namespace KGnAlertBD
             try
             {
 
-                return (object)com.AS_DataRequest(ProviderName, arrParams);
+                return com.AS_DataRequest(ProviderName, arrParams);
             }
             catch (FaultException exr)
             {
@@ -143,7 +143,7 @@ namespace KGnAlertBD
             {
                 InicializaServer();
 
-                return (object)com.AS_DataRequest(ProviderName, arrParams);
+                return com.AS_DataRequest(ProviderName, arrParams);
             }
             catch (TimeoutException exr)
             {
@@ -159,7 +159,7 @@ namespace KGnAlertBD
         {
             try
             {
-                return (object)com.AS_GetProviderNames();
+                return com.AS_GetProviderNames();
             }
             catch (FaultException exr)
             {
@@ -169,7 +169,7 @@ namespace KGnAlertBD
             {
                 InicializaServer();
 
-                return (object)com.AS_GetProviderNames();
+                return com.AS_GetProviderNames();
             }
             catch (TimeoutException exr)
             {
@@ -185,7 +185,7 @@ namespace KGnAlertBD
         {
             try
             {
-                return (object)com.AS_GetParams(ProviderName, ref OwnerData);
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (FaultException exr)
             {
@@ -195,7 +195,7 @@ namespace KGnAlertBD
             {
                 InicializaServer();
 
-                return (object)com.AS_GetParams(ProviderName, ref OwnerData);
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (TimeoutException exr)
             {
@@ -211,7 +211,7 @@ namespace KGnAlertBD
         {
             try
             {
-                return (object)com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (FaultException exr)
             {
@@ -220,7 +220,7 @@ namespace KGnAlertBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                return (object)com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (TimeoutException exr)
             {
@@ -266,9 +266,8 @@ namespace KGnAlertBD
             g_data_in = p_data_in;
             try
             {
-                object[] arrDataIN = (object[])p_data_in;
                 object[] arrDataOUT;
-                int P_Return = com.ProgramLogin(arrDataIN, out arrDataOUT, out p_txtError);
+                int P_Return = com.ProgramLogin((object[])p_data_in, out arrDataOUT, out p_txtError);
                 p_data_out = arrDataOUT;
                 return P_Return;
             }
@@ -383,13 +382,8 @@ namespace KGnAlertBD
         {
             try
             {
-                object[] arrPrograma;
-
-
-                arrPrograma = (object[])pArrPrograma;
-
                 object[] arrDataOUT;
-                com.BuscarPathProgramaArreglo(arrPrograma, pStParams, pStTipUsua, pStCodUsua, out arrDataOUT);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out arrDataOUT);
 
                 pDataOUT = arrDataOUT;
             }
@@ -415,15 +409,7 @@ namespace KGnAlertBD
         {
             try
             {
-                object[] arrDataIN;
-
-
-                arrDataIN = (object[])pDataIN;
-
-
-                int P_Return = com.GenerarRMT(arrDataIN);
-
-                return P_Return;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException exr)
             {
@@ -447,10 +433,7 @@ namespace KGnAlertBD
         {
             try
             {
-                object[] arrDataIN;
-
-                arrDataIN = (object[])pDataIN;
-                com.AsignaEmpresa(arrDataIN);
+                com.AsignaEmpresa((object[])pDataIN);
 
             }
             catch (FaultException exr)
@@ -475,10 +458,8 @@ namespace KGnAlertBD
         {
             try
             {
-                object[] arrDataIN;
-                arrDataIN = (object[])pDataIN;
                 object[] arrDataOUT;
-                int P_Return = com.EjecutarSQL(arrDataIN, out arrDataOUT, out pStError);
+                int P_Return = com.EjecutarSQL((object[])pDataIN, out arrDataOUT, out pStError);
                 pDataOUT = arrDataOUT;
                 return P_Return;
             }
@@ -489,20 +470,16 @@ namespace KGnAlertBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] arrDataIN;
-                arrDataIN = (object[])pDataIN;
                 object[] arrDataOUT;
-                int P_Return = com.EjecutarSQL(arrDataIN, out arrDataOUT, out pStError);
+                int P_Return = com.EjecutarSQL((object[])pDataIN, out arrDataOUT, out pStError);
                 pDataOUT = arrDataOUT;
                 return P_Return;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] arrDataIN;
-                arrDataIN = (object[])pDataIN;
                 object[] arrDataOUT;
-                int P_Return = com.EjecutarSQL(arrDataIN, out arrDataOUT, out pStError);
+                int P_Return = com.EjecutarSQL((object[])pDataIN, out arrDataOUT, out pStError);
                 pDataOUT = arrDataOUT;
                 return P_Return;
             }
