@@ -40,7 +40,7 @@ namespace KGnAlertBD
             g_puerto = puerto;
             com = new ServiceWrapper<IKGnAlertWCF>(servidor, puerto).Channel;
         }
-        #region IKGnGenericoWCF Members
+        #region IKGnAlertWCF Members
         
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
